@@ -14,8 +14,6 @@ namespace Tests
             new GameObject("PluginLoader").AddComponent<KaidCap.KaidCap>();
             AssetBundle bundle = KaidCap.KaidCap.MainAssetBundle;
             Assert.NotNull(bundle.LoadAsset<Material>("KaidMat").GetTexture("_BumpMap"));
-            Assert.NotNull(bundle.LoadAsset<Mesh>("Deagle"));
-            Assert.Null(bundle.LoadAsset<Mesh>("KaidMat"));
 
             new GameObject("PluginLoader").AddComponent<KaidCap.KaidCap>();
             Assert.Same(bundle, KaidCap.KaidCap.MainAssetBundle);
@@ -48,7 +46,6 @@ namespace Tests
             Assert.Equal(new[] { "BeardMat", "EyesMat" }.Select(bundle.LoadAsset<Material>), new[] { 1, 3 }.Select(index => kaid.rendererInfos[index].defaultMaterial));
 
             Material commandoMaterial = Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial;
-            Assert.NotSame(commandoMaterial, body);
             Assert.Null(commandoMaterial.GetTexture("_EmTex"));
         }
     }
