@@ -56,12 +56,12 @@ namespace KaidCap
         {
             SurvivorDef survivorDef = SurvivorCatalog.GetSurvivorDef(SurvivorIndex.Captain);
 
-            GameObject commandoBody = survivorDef.bodyPrefab;
+            GameObject captainBody = survivorDef.bodyPrefab;
             // Passing true also returns inactive renderers, so the indices used below stay the
             // same whether or not a part is hidden. Those indices depend on the order of the body
             // prefab's hierarchy.
-            Renderer[] mainRenderer = commandoBody.GetComponentsInChildren<Renderer>(true);
-            ModelSkinController skinController = commandoBody.GetComponentInChildren<ModelSkinController>();
+            Renderer[] mainRenderer = captainBody.GetComponentsInChildren<Renderer>(true);
+            ModelSkinController skinController = captainBody.GetComponentInChildren<ModelSkinController>();
             GameObject root = skinController.gameObject;
 
             // Copy Commando's default material to get the game's own shader and settings, then
@@ -189,7 +189,7 @@ namespace KaidCap
             // overwriting this body's entry, the catalog would still list only the old skins and
             // the new one would not be offered.
             SkinDef[][] newSkins = typeof(BodyCatalog).GetFieldValue<SkinDef[][]>("skins");
-            newSkins[BodyCatalog.FindBodyIndex(commandoBody)] = skinController.skins;
+            newSkins[BodyCatalog.FindBodyIndex(captainBody)] = skinController.skins;
             typeof(BodyCatalog).SetFieldValue("skins", newSkins);
         }
     }
