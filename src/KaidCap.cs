@@ -60,7 +60,7 @@ namespace KaidCap
             // Passing true also returns inactive renderers, so the indices used below stay the
             // same whether or not a part is hidden. Those indices depend on the order of the body
             // prefab's hierarchy.
-            Renderer[] mainRenderer = captainBody.GetComponentsInChildren<Renderer>(true);
+            Renderer[] renderers = captainBody.GetComponentsInChildren<Renderer>(true);
             ModelSkinController skinController = captainBody.GetComponentInChildren<ModelSkinController>();
             GameObject root = skinController.gameObject;
 
@@ -100,17 +100,17 @@ namespace KaidCap
                     {
                         // Renderers 3, 1 and 6 are switched off for this skin. Only the parts that
                         // get replacement meshes and materials stay visible.
-                        gameObject = mainRenderer[3].gameObject,
+                        gameObject = renderers[3].gameObject,
                         shouldActivate = false
                     },
                     new SkinDef.GameObjectActivation
                     {
-                        gameObject = mainRenderer[1].gameObject,
+                        gameObject = renderers[1].gameObject,
                         shouldActivate = false
                     },
                     new SkinDef.GameObjectActivation
                     {
-                        gameObject = mainRenderer[6].gameObject,
+                        gameObject = renderers[6].gameObject,
                         shouldActivate = false
                     }
                 },
@@ -129,28 +129,28 @@ namespace KaidCap
                         defaultMaterial = newMainMaterial,
                         defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = mainRenderer[0]
+                        renderer = renderers[0]
                     },
                     new CharacterModel.RendererInfo
                     {
                         defaultMaterial = MainAssetBundle.LoadAsset<Material>("BeardMat"),
                         defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = mainRenderer[5]
+                        renderer = renderers[5]
                     },
                     new CharacterModel.RendererInfo
                     {
                         defaultMaterial = newDeagleMaterial,
                         defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = mainRenderer[4]
+                        renderer = renderers[4]
                     },
                     new CharacterModel.RendererInfo
                     {
                         defaultMaterial = MainAssetBundle.LoadAsset<Material>("EyesMat"),
                         defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = mainRenderer[2]
+                        renderer = renderers[2]
                     }
                 },
                 MeshReplacements = new SkinDef.MeshReplacement[]
@@ -158,22 +158,22 @@ namespace KaidCap
                     new SkinDef.MeshReplacement
                     {
                         mesh = MainAssetBundle.LoadAsset<Mesh>("KaidMesh"),
-                        renderer = mainRenderer[0]
+                        renderer = renderers[0]
                     },
                     new SkinDef.MeshReplacement
                     {
                         mesh = MainAssetBundle.LoadAsset<Mesh>("Beard"),
-                        renderer = mainRenderer[5]
+                        renderer = renderers[5]
                     },
                     new SkinDef.MeshReplacement
                     {
                         mesh = MainAssetBundle.LoadAsset<Mesh>("Deagle"),
-                        renderer = mainRenderer[4]
+                        renderer = renderers[4]
                     },
                     new SkinDef.MeshReplacement
                     {
                         mesh = MainAssetBundle.LoadAsset<Mesh>("Eyes"),
-                        renderer = mainRenderer[2]
+                        renderer = renderers[2]
                     }
                 },
                 ProjectileGhostReplacements = new SkinDef.ProjectileGhostReplacement[0],
