@@ -136,8 +136,8 @@ namespace UnityEngine
             string line;
             while ((line = reader.ReadLine()) != null)
             {
-                string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length < 2 || line.StartsWith("#"))
+                string[] words = line.Split(' ');
+                if (line.StartsWith("#"))
                 {
                     continue;
                 }
